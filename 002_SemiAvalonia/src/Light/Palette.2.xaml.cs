@@ -1,0 +1,6 @@
+namespace Semi.Avalonia.Light
+{
+    public partial class Palette : global::Avalonia.Controls.ResourceDictionary
+    {
+    }
+}

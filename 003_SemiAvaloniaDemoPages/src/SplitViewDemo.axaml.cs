@@ -1,0 +1,14 @@
+/*
+ * Loads the page markup, then sets a new view model as its data context.
+ */
+using Avalonia.Controls;
+using Semi.Avalonia.Demo.ViewModels;
+using Avalonia.Markup.Xaml;
+namespace Semi.Avalonia.Demo.Pages;
+public partial class SplitViewDemo : UserControl
+{
+    /// <summary>
+    /// The playlist's Songs binding reads from this view model.
+    /// </summary>
+    public SplitViewDemo() { InitializeComponent(); DataContext = new SplitViewDemoViewModel(); }
+}
