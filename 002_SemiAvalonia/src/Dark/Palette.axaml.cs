@@ -2,6 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 
 // ReSharper disable ClassOnlyUsedInOneModule
@@ -18,7 +19,7 @@ namespace Semi.Avalonia.Dark
         public Palette()
         {
             // Without this call the dictionary stays empty and lookups of palette keys fail.
-            InitializeComponent(this);
+            AvaloniaXamlLoader.Load(this);
         }
     }
 }

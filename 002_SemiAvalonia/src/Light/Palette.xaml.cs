@@ -3,7 +3,7 @@ using Avalonia.Markup.Xaml;
 
 namespace Semi.Avalonia.Light;
 
-public partial class Palette : Avalonia.Controls.ResourceDictionary
+public partial class Palette : global::Avalonia.Controls.ResourceDictionary
 {
     /// <summary>
     /// Populates this dictionary from its paired XAML; without it, no palette resources exist.

@@ -1,6 +1,0 @@
-namespace Semi.Avalonia.Light
-{
-    public partial class Palette : global::Avalonia.Controls.ResourceDictionary
-    {
-    }
-}
