@@ -1,20 +1,14 @@
 using Avalonia;
 using Avalonia.Headless;
-using Semi.Avalonia;
-using Semi.Avalonia.DataGrid;
+using Semi.Avalonia.Demo;
 
 [assembly: AvaloniaTestApplication(typeof(Semi.Tests.TestApp))]
 
 namespace Semi.Tests;
 
-public class TestApp : Application
+/// <summary>Runs the tests headless inside the demo's own App, which brings SemiTheme and DataGridSemiTheme.</summary>
+public static class TestApp
 {
-    public override void Initialize()
-    {
-        Styles.Add(new SemiTheme());
-        Styles.Add(new DataGridSemiTheme());
-    }
-
     public static AppBuilder BuildAvaloniaApp() =>
-        AppBuilder.Configure<TestApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+        AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
 }

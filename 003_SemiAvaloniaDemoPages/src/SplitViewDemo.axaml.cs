@@ -8,7 +8,8 @@ namespace Semi.Avalonia.Demo.Pages;
 public partial class SplitViewDemo : UserControl
 {
     /// <summary>
-    /// The playlist's Songs binding reads from this view model.
+    /// The playlist's Songs binding reads from this view model, which supplies the Songs and
+    /// DisplayModes collections the XAML binds to.
     /// </summary>
     public SplitViewDemo() { InitializeComponent(); DataContext = new SplitViewDemoViewModel(); }
 }

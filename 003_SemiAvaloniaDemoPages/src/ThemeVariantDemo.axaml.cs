@@ -6,9 +6,13 @@ namespace Semi.Avalonia.Demo.Pages
 {
     public partial class ThemeVariantDemo : UserControl
     {
+        /// <summary>
+        /// Loads the page markup, then assigns a new view model as its binding source.
+        /// </summary>
         public ThemeVariantDemo()
         {
             this.InitializeComponent();
+            DataContext = new ThemeVariantDemoViewModel();
         }
 
         private void Switch_OnIsCheckedChanged(object sender, RoutedEventArgs e)

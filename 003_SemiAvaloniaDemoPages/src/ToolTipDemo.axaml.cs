@@ -3,7 +3,7 @@ using Avalonia.Markup.Xaml;
 
 namespace Semi.Avalonia.Demo.Pages;
 
-public class ToolTipDemo : UserControl
+public partial class ToolTipDemo : UserControl
 {
     public ToolTipDemo()
     {
