@@ -103,6 +103,16 @@ namespace Sync
             AvaloniaXamlLoader.Load(this);
         }
 
+        public override async void OnFrameworkInitializationCompleted()
+        {
+            _Contexto = SynchronizationContext.Current ?? new Avalonia.Threading.AvaloniaSynchronizationContext();
+            _Icono = TrayIcon.GetIcons(this)[0];
+            await ViewModels.ParametrosViewModel.CargarParametrosDesdeArchivoAsync();
+            api = new Api((string)Preferencias.Leer("Servidor"), 2);
+            IniciarSesion();
+            base.OnFrameworkInitializationCompleted();
+        }
+
 
         // --- Métodos privados ---
         private void IniciarSesion()

@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Threading.Tasks;
 using System.Threading;
 
-namespace Sync
+namespace Sync.Clases
 {
     /// <summary>
     /// Holds at most MAX_CONNECTIONS connections, all built from one connection string and guarded

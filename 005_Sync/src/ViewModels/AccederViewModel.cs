@@ -77,7 +77,7 @@ namespace Sync.ViewModels
                     if (respuesta.Codigo == 200) // Versión
                     {
                         // Acceder
-                        SeguridadServicio.Acceder(new a<string, string>(Usuario, Clave), async e =>
+                        SeguridadServicio.Acceder(new Par<string, string>(Usuario, Clave), async e =>
                         {
                             if (e.Codigo == 201)
                             {

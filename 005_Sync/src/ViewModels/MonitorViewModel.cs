@@ -1,5 +1,4 @@
 using Avalonia;
-using Sync.Plugins;
 using CommunityToolkit.Mvvm.ComponentModel;
 using DynamicData;
 using ReactiveUI;
