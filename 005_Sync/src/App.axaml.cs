@@ -143,7 +143,7 @@ namespace Sync
                         _AccederWindow.Show();
 
                         // Muestra la ventana de dialogo.
-                        await MessageBoxManager.GetMessageBoxStandard("Error", respuesta.Datos.ToString(), ButtonEnum.Ok, MsBox.Avalonia.Enums.Icon.Success, WindowStartupLocation.CenterScreen).ShowWindowDialogAsync(_AccederWindow);
+                        await MessageBoxManager.GetMessageBoxStandard("Error", respuesta.Datos.ToString(), ButtonEnum.Ok, MsBox.Avalonia.Enums.Icon.Success, windowStartupLocation: WindowStartupLocation.CenterScreen).ShowWindowDialogAsync(_AccederWindow);
                     }
                 },
                 async (respuesta) =>

@@ -29,6 +29,7 @@ public static class Servidor
                 contexto.Response.StatusCode = codigo;
                 await contexto.Response.OutputStream.WriteAsync(cuerpo);
                 contexto.Response.Close();
+                Console.WriteLine($"{contexto.Request.HttpMethod} {contexto.Request.Url!.AbsolutePath} {codigo}");
             }
         });
         return escucha;

@@ -78,7 +78,7 @@ namespace Sync.ViewModels
                 return;
             }
 
-            _window!.Close();
+            _window!.Hide();
         }
 
         void ParametrosComando()
