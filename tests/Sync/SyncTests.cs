@@ -119,6 +119,13 @@ public class SyncTests
         var window = Sync._MonitorWindow!;
         var monitor = (MonitorViewModel)window.DataContext!;
 
+        // The monitor lists the App's log, and shows it empty once new parameters clear it.
+        var lista = window.GetVisualDescendants().OfType<ListBox>().Single();
+        await Until(() => lista.Items.OfType<KeyValuePair<string, string>>()
+            .Any(l => l.Value == "Sesión iniciada por: Sucursal Centro"));
+        Utils.LmpiarHistorial();
+        await Until(() => lista.ItemCount == 0);
+
         monitor.EstadoCmd.Execute(null);
         await Until(() => monitor.Estado == "Detener" && monitor.Cerrar == "Cerrar");
         Assert.NotNull(Preferencias.Leer("Reiniciar"));
@@ -130,6 +137,33 @@ public class SyncTests
         await Until(() => monitor.Estado == "Iniciar" && monitor.Cerrar == "Salir");
         Assert.True(window.IsVisible);
         Assert.Null(Preferencias.Leer("Reiniciar"));
+    }
+
+    [AvaloniaFact]
+    public async Task Parameters_FromTheSharedFiles_LandInUtils()
+    {
+        var carpeta = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+        var conexiones = Path.Combine(carpeta, "ConexionesBase.txt");
+        var transacciones = Path.Combine(carpeta, "transacciones.txt");
+        try
+        {
+            File.WriteAllText(conexiones, """{"conexionesBaseDatos":[{"nomConexion":"CatPruebas","baseDato":"x9Qz=="}]}""");
+            File.WriteAllText(transacciones, """
+                {"maestraPruebas":"MAESTRA_T","fechaPivote":"20250401","lapsusTransaic":15,"lapsusCatalogo":30,"manejaLapsus":true}
+                """);
+            await ParametrosViewModel.CargarParametrosDesdeArchivoAsync();
+            Assert.Equal("20250401", Utils.ParametrosPivote);
+            Assert.Equal((15, 30, true), (Utils.LapsusProceso, Utils.LapsusCatalogos, Utils.ManejaLapsus));
+            Assert.Equal("MAESTRA_T", Utils.DatabaseBase);
+            // Decrypt refuses, so the stored value is kept.
+            Assert.Equal("x9Qz==", Utils.ConexionesBase["CatPruebas"]);
+            Assert.Equal("x9Qz==", Utils.CatPruebaDatabase);
+        }
+        finally
+        {
+            File.Delete(conexiones);
+            File.Delete(transacciones);
+        }
     }
 
     [AvaloniaFact]

@@ -63,6 +63,10 @@ namespace Sync.ViewModels
 
                     if(__App._Sesion != null)
                         Titular = __App._Sesion.Titular;
+
+                    // A copy, so that the list sees the App's new and cleared entries.
+                    if(!Bitacora.SequenceEqual(__App.Bitacora))
+                        Bitacora = new(__App.Bitacora);
                 }
             });
 
