@@ -98,6 +98,7 @@ namespace Sync
             var ver = versionEntrada.ToString().Split(".");
             Version = $"Ver {ver[0]}.{ver[1]}.{ver[2]}";
             Estado = "Iniciar";
+            Cerrar = "Salir";
             Bitacora = new Dictionary<string, string>();
             // Values are set before the XAML loads, so the first bindings already see them.
             AvaloniaXamlLoader.Load(this);
