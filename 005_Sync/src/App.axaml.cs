@@ -144,11 +144,15 @@ namespace Sync
                         _AccederWindow.Show();
 
                         // Muestra la ventana de dialogo.
-                        await MessageBoxManager.GetMessageBoxStandard("Error", respuesta.Datos.ToString(), ButtonEnum.Ok, MsBox.Avalonia.Enums.Icon.Success, windowStartupLocation: WindowStartupLocation.CenterScreen).ShowWindowDialogAsync(_AccederWindow);
+                        await MessageBoxManager.GetMessageBoxStandard("Error", respuesta.Datos.ToString(), ButtonEnum.Ok, MsBox.Avalonia.Enums.Icon.Error, windowStartupLocation: WindowStartupLocation.CenterScreen).ShowWindowDialogAsync(_AccederWindow);
                     }
                 },
                 async (respuesta) =>
                 {
+                    // The server could not be reached: sign in with the window.
+                    _AccederWindow = new AccederWindow();
+                    _AccederWindow.Show();
+                    await MessageBoxManager.GetMessageBoxStandard("Error", respuesta.Datos, ButtonEnum.Ok, MsBox.Avalonia.Enums.Icon.Error, windowStartupLocation: WindowStartupLocation.CenterScreen).ShowWindowDialogAsync(_AccederWindow);
                 });
         }
 

@@ -14,6 +14,10 @@ namespace Sync.Clases
     {
         private readonly string _Cs;
         private readonly SqlConnection[] _Cns;
+        /// <summary>
+        /// Marks the slots handed out and not yet given back through Liberar.
+        /// </summary>
+        private readonly bool[] _Uso = new bool[MAX_CONNECTIONS];
         private readonly object _Blk = new();
         /// <summary>
         /// Seconds to wait before retrying; multiplied by 1000 for Task.Delay.
@@ -37,14 +41,14 @@ namespace Sync.Clases
 
             lock (_Blk)
             {
-                // An open or opening connection is handed out again, so callers can share the same
-                // one.
+                // An open connection that no caller holds is handed out again.
                 for (int i = 0; i < MAX_CONNECTIONS; i++)
                 {
-                    if (_Cns[i] != null)
+                    if (_Cns[i] != null && !_Uso[i])
                     {
                         if (_Cns[i].State == ConnectionState.Open || _Cns[i].State == ConnectionState.Connecting)
                         {
+                            _Uso[i] = true;
                             return _Cns[i];
                         }
                     }
@@ -53,24 +57,27 @@ namespace Sync.Clases
                 // Reuses the first closed slot or fills the first empty one.
                 for (int x = 0; x < MAX_CONNECTIONS; x++)
                 {
-                    if (_Cns[x] == null || _Cns[x].State == ConnectionState.Closed)
+                    if (_Cns[x] == null || (!_Uso[x] && _Cns[x].State == ConnectionState.Closed))
                     {
                         if (_Cns[x] == null)
                         {
                             _Cns[x] = new SqlConnection(_Cs);
                         }
 
+                        _Uso[x] = true;
                         cn = _Cns[x];
                         break;
                     }
                 }
 
-                // Reached only when every slot is non-null and neither open, opening nor closed.
-                if (cn == null)
-                {
-                    Task.Delay(_Lmt * 1000);
-                    return Cn().Result;
-                }
+            }
+
+            // Reached when every slot is held by a caller or broken; waits outside the lock, so
+            // Liberar can give a slot back.
+            if (cn == null)
+            {
+                await Task.Delay(_Lmt * 1000);
+                return await Cn();
             }
 
             // Opening happens outside the lock because await is not allowed inside a lock block.
@@ -85,20 +92,28 @@ namespace Sync.Clases
             }
             catch (SqlException)
             {
-                // On a SQL failure it waits _Lmt seconds and tries again, with no limit on
-                // attempts.
+                // On a SQL failure it gives the slot back, waits _Lmt seconds and tries again, with
+                // no limit on attempts.
+                Liberar(cn);
                 await Task.Delay(_Lmt * 1000);
                 return await Cn();
             }
         }
 
         /// <summary>
-        /// Connections stay in the pool; closing them is left to Cerrar.
+        /// Gives the slot back for the next caller. Connections stay in the pool; closing them is
+        /// left to Cerrar.
         /// </summary>
         public void Liberar(SqlConnection connection)
         {
             if (connection != null && connection.State != ConnectionState.Closed)
             {
+            }
+            lock (_Blk)
+            {
+                int i = Array.IndexOf(_Cns, connection);
+                if (i >= 0)
+                    _Uso[i] = false;
             }
         }
 
@@ -117,6 +132,7 @@ namespace Sync.Clases
                             _Cns[i].Close();
                             _Cns[i].Dispose();
                             _Cns[i] = null;
+                            _Uso[i] = false;
                         }
                         catch (Exception)
                         {

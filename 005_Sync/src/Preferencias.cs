@@ -8,9 +8,10 @@ namespace Sync
     public abstract class Preferencias
     {
         /// <summary>
-        /// One shared file for all users, stored in the common application data folder.
+        /// One file for each user, in that user's own application data folder, since it keeps the
+        /// remembered password.
         /// </summary>
-        private static string _Archivo = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Sync.ini");
+        private static string _Archivo = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "Sync.ini");
 
         /// <summary>
         /// True only when the file exists and contains a non-empty Instalado entry.

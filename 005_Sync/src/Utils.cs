@@ -30,8 +30,7 @@ namespace Sync
         public static void LmpiarHistorial() => (Application.Current as App)?.Bitacora?.Clear();
 
         /// <summary>
-        /// Reads a file from the folder shared by all users (the one that holds Sync.ini); "" when
-        /// it is absent.
+        /// Reads a file from the folder shared by all users; "" when it is absent.
         /// </summary>
         public static async Task<string> LeerArchivoPublico(string nombre)
         {

@@ -84,20 +84,25 @@ public class SyncTests
     }
 
     [AvaloniaFact]
-    public async Task SignIn_WithTheRightPassword_OpensTheMonitorWithTheHolderAndRemembers()
+    public async Task SignIn_WithTheRightPassword_RemembersIt_AndStopsAtTheDatabasesMessage()
     {
         Sync._MonitorWindow?.Close();
         Sync._MonitorWindow = null!;
         var window = new AccederWindow();
         window.Show();
-        // SQL Server is absent, so the connection test's message comes first and sign-in goes on.
-        Assert.NotEmpty(await Acceder(window, "demo", "demo123", recordar: true));
-        await Until(() => Sync._MonitorWindow?.IsVisible == true);
-        var monitor = (MonitorViewModel)Sync._MonitorWindow!.DataContext!;
-        await Until(() => monitor.Titular == "Sucursal Centro");
-        Assert.False(window.IsVisible);
+        // SQL Server is absent, so the connection test's message shows and the window stays.
+        Assert.Contains("conex", await Acceder(window, "demo", "demo123", recordar: true));
+        Assert.True(window.IsVisible);
+        Assert.Null(Sync._Sesion);
+        Assert.Null(Sync._MonitorWindow);
         Assert.Equal("demo123", Preferencias.Leer("Clave"));
         Assert.NotNull(Preferencias.Leer("Recordar"));
+
+        // Signing in without Recordarme forgets the saved user and password.
+        await Acceder(window, "demo", "demo123");
+        Assert.Null(Preferencias.Leer("Recordar"));
+        Assert.Null(Preferencias.Leer("Usuario"));
+        Assert.Null(Preferencias.Leer("Clave"));
     }
 
     [AvaloniaFact]
@@ -107,6 +112,14 @@ public class SyncTests
         await IniciarRecordado();
         Assert.Equal("Sucursal Centro", Sync._Sesion.Titular);
         Assert.Same(acceder, Sync._AccederWindow);
+
+        // With the server down, the sign-in window opens with the reason.
+        Preferencias.Guardar("Servidor", "http://localhost:1");
+        Sync._Sesion = null!;
+        Sync.OnFrameworkInitializationCompleted();
+        await Until(() => Sync._AccederWindow != acceder && Sync._AccederWindow?.IsVisible == true);
+        Assert.NotEmpty(await Mensaje(Sync._AccederWindow!));
+        Assert.Null(Sync._Sesion);
     }
 
     [AvaloniaFact]
@@ -158,6 +171,15 @@ public class SyncTests
             // Decrypt refuses, so the stored value is kept.
             Assert.Equal("x9Qz==", Utils.ConexionesBase["CatPruebas"]);
             Assert.Equal("x9Qz==", Utils.CatPruebaDatabase);
+
+            // A pivot that is no string keeps the default, and the rest of the file still counts.
+            File.WriteAllText(transacciones, """{"maestraPruebas":"MAESTRA_N","fechaPivote":20250501,"lapsusTransaic":7}""");
+            await ParametrosViewModel.CargarParametrosDesdeArchivoAsync();
+            Assert.Equal(("MAESTRA_N", "20240101", 7), (Utils.DatabaseBase, Utils.ParametrosPivote, Utils.LapsusProceso));
+            // Broken JSON still sets the database and the pivot.
+            File.WriteAllText(transacciones, """{"maestraPruebas":"MAESTRA_X","fechaPivote":"20250601",""");
+            await ParametrosViewModel.CargarParametrosDesdeArchivoAsync();
+            Assert.Equal(("PRUEBAS", "20240101"), (Utils.DatabaseBase, Utils.ParametrosPivote));
         }
         finally
         {

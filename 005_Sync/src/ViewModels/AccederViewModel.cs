@@ -62,7 +62,7 @@ namespace Sync.ViewModels
                         .GetMessageBoxStandard("Error", 
                         "Por favor, complete todos los campos",
                         ButtonEnum.Ok,
-                        icon : Icon.Success,
+                        icon : Icon.Error,
                         windowStartupLocation : WindowStartupLocation.CenterScreen)
                         .ShowWindowDialogAsync(_window!);
                     return;
@@ -95,6 +95,8 @@ namespace Sync.ViewModels
                                 else
                                 {
                                     Preferencias.Eliminar("Recordar");
+                                    Preferencias.Eliminar("Usuario");
+                                    Preferencias.Eliminar("Clave");
                                 }
 
                                 var txt = await _Dbs.Probar();
@@ -105,6 +107,8 @@ namespace Sync.ViewModels
                                             txt, ButtonEnum.Ok, Icon.Error,
                                             windowStartupLocation : WindowStartupLocation.CenterScreen)
                                             .ShowWindowDialogAsync(_window);
+                                    _App._Sesion = null;
+                                    return;
                                 }
 
                                 if(!Preferencias.Instalado())
@@ -150,7 +154,7 @@ namespace Sync.ViewModels
                                 _window.Show();
                                 await MessageBoxManager
                                         .GetMessageBoxStandard("Error", 
-                                        e.Datos.ToString(), ButtonEnum.Ok, Icon.Success,
+                                        e.Datos.ToString(), ButtonEnum.Ok, Icon.Error,
                                         windowStartupLocation : WindowStartupLocation.CenterScreen)
                                         .ShowWindowDialogAsync(_window);
                             }

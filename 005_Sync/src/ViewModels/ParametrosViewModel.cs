@@ -60,8 +60,8 @@ public partial class ParametrosViewModel
     }
 
     /// <summary>
-    /// All errors are swallowed. Bad JSON in transacciones.txt skips both IniciarDatabaseBase and
-    /// the pivot assignment.
+    /// All errors are swallowed. Bad JSON in either file is skipped, and the database and pivot are
+    /// still set from what was read.
     /// </summary>
     public static async Task CargarParametrosDesdeArchivoAsync()
     {
@@ -100,20 +100,24 @@ public partial class ParametrosViewModel
             string json = await Utils.LeerArchivoPublico("transacciones.txt");
             if (!string.IsNullOrEmpty(json))
             {
-                using var doc = JsonDocument.Parse(json);
-                var root = doc.RootElement;
+                try
+                {
+                    using var doc = JsonDocument.Parse(json);
+                    var root = doc.RootElement;
                 
-                // Overrides the "Principal" connection. A JSON null falls back to "PRUEBAS", not
-                // to that connection.
-                if (root.TryGetProperty("maestraPruebas", out var eP)) dbSugerida = eP.GetString() ?? "PRUEBAS";
-                if (root.TryGetProperty("fechaPivote", out var ePiv)) fechaPivote = ePiv.GetString();
+                    // Overrides the "Principal" connection. A JSON null falls back to "PRUEBAS", not
+                    // to that connection.
+                    if (root.TryGetProperty("maestraPruebas", out var eP)) dbSugerida = eP.GetString() ?? "PRUEBAS";
+                    if (root.TryGetProperty("fechaPivote", out var ePiv) && ePiv.ValueKind == JsonValueKind.String) fechaPivote = ePiv.GetString();
                 
-                // Non-integer values are ignored and the current setting is kept.
-                if (root.TryGetProperty("lapsusTransaic", out var eLta) && eLta.TryGetInt32(out var tLaps)) Utils.LapsusProceso = tLaps;
-                if (root.TryGetProperty("lapsusCatalogo", out var eLcat) && eLcat.TryGetInt32(out var tLcat)) Utils.LapsusCatalogos = tLcat;
-                // Only JSON booleans count. This flag is not recomputed from the intervals as it
-                // is on save.
-                if (root.TryGetProperty("manejaLapsus", out var eManLap) && (eManLap.ValueKind == JsonValueKind.True || eManLap.ValueKind == JsonValueKind.False)) Utils.ManejaLapsus = eManLap.GetBoolean();
+                    // Non-integer values are ignored and the current setting is kept.
+                    if (root.TryGetProperty("lapsusTransaic", out var eLta) && eLta.TryGetInt32(out var tLaps)) Utils.LapsusProceso = tLaps;
+                    if (root.TryGetProperty("lapsusCatalogo", out var eLcat) && eLcat.TryGetInt32(out var tLcat)) Utils.LapsusCatalogos = tLcat;
+                    // Only JSON booleans count. This flag is not recomputed from the intervals as it
+                    // is on save.
+                    if (root.TryGetProperty("manejaLapsus", out var eManLap) && (eManLap.ValueKind == JsonValueKind.True || eManLap.ValueKind == JsonValueKind.False)) Utils.ManejaLapsus = eManLap.GetBoolean();
+                }
+                catch {}
             }
 
             Utils.IniciarDatabaseBase(dbSugerida);
