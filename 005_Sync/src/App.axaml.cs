@@ -19,7 +19,6 @@ using System.Windows.Input;
 
 namespace Sync
 {
-    // --- App.axaml.cs ---
     public class App : Application, INotifyPropertyChanged
     {
         // --- Variables ---
@@ -93,7 +92,6 @@ namespace Sync
         public override void Initialize()
         {
             base.Initialize();
-            var version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
             var versionEntrada = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
             var ver = versionEntrada.ToString().Split(".");
             Version = $"Ver {ver[0]}.{ver[1]}.{ver[2]}";
@@ -158,7 +156,6 @@ namespace Sync
 
         public string Cnstr()
         {
-            string cnstr;
             string servidor;
             // Only the first token of the first branch is used, so "1008 Centro" gives "1008". A
             // null session or an empty branch list throws here.
@@ -185,8 +182,7 @@ namespace Sync
             // Examples: branch "1020" gives Server=localhost\MSSQLSERVERVO;Initial
             // Catalog=Viscoi_PDV_1020. Branch "1011" gives Server=localhost;Initial
             // Catalog=Viscoi_pdv. Branch "1008" uses the MSSQLSERVERVOT instance.
-            cnstr = $@"Server=localhost{sql};Initial Catalog=Viscoi_{servidor};Integrated Security=True;Encrypt=False;TrustServerCertificate=True;";
-            return cnstr;
+            return $@"Server=localhost{sql};Initial Catalog=Viscoi_{servidor};Integrated Security=True;Encrypt=False;TrustServerCertificate=True;";
         }
 
 

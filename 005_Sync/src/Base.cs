@@ -106,9 +106,6 @@ namespace Sync.Clases
         /// </summary>
         public void Liberar(SqlConnection connection)
         {
-            if (connection != null && connection.State != ConnectionState.Closed)
-            {
-            }
             lock (_Blk)
             {
                 int i = Array.IndexOf(_Cns, connection);

@@ -27,7 +27,7 @@ namespace Sync
         /// <summary>
         /// New parameters start a new history: the log the monitor shows is cleared.
         /// </summary>
-        public static void LmpiarHistorial() => (Application.Current as App)?.Bitacora?.Clear();
+        public static void LimpiarHistorial() => (Application.Current as App)?.Bitacora?.Clear();
 
         /// <summary>
         /// Reads a file from the folder shared by all users; "" when it is absent.

@@ -54,7 +54,7 @@ public class SyncTests
         Preferencias.Guardar("Clave", "demo123");
         Sync._Sesion = null!;
         // The log is keyed by the second, so an earlier sign-in's line is cleared first.
-        Utils.LmpiarHistorial();
+        Utils.LimpiarHistorial();
         Sync.OnFrameworkInitializationCompleted();
         await Until(() => Sync._Sesion != null);
     }
@@ -136,7 +136,7 @@ public class SyncTests
         var lista = window.GetVisualDescendants().OfType<ListBox>().Single();
         await Until(() => lista.Items.OfType<KeyValuePair<string, string>>()
             .Any(l => l.Value == "Sesión iniciada por: Sucursal Centro"));
-        Utils.LmpiarHistorial();
+        Utils.LimpiarHistorial();
         await Until(() => lista.ItemCount == 0);
 
         monitor.EstadoCmd.Execute(null);

@@ -195,8 +195,8 @@ namespace Sync.ViewModels
 
         private void Salir()
         {
-            if (Application.Current is App && (Application.Current as App)!._Sesion == null)
-                (Application.Current as App)!.SalirCmd.Execute(null);
+            if (Application.Current is App app && app._Sesion == null)
+                app.SalirCmd.Execute(null);
         }
     }
 }

@@ -48,9 +48,9 @@ namespace Sync.ViewModels
 
             _tomate = new Tomate(1, async (sender, e) =>
             {
-                if(Application.Current is App __App)
+                if(Application.Current is App app)
                 {
-                    Estado = __App.Estado;
+                    Estado = app.Estado;
                     if(Estado == "Iniciar")
                     {
                         Cerrar = "Salir";
@@ -61,12 +61,12 @@ namespace Sync.ViewModels
                         Cerrar = "Cerrar";
                     }
 
-                    if(__App._Sesion != null)
-                        Titular = __App._Sesion.Titular;
+                    if(app._Sesion != null)
+                        Titular = app._Sesion.Titular;
 
                     // A copy, so that the list sees the App's new and cleared entries.
-                    if(!Bitacora.SequenceEqual(__App.Bitacora))
-                        Bitacora = new(__App.Bitacora);
+                    if(!Bitacora.SequenceEqual(app.Bitacora))
+                        Bitacora = new(app.Bitacora);
                 }
             });
 
@@ -97,8 +97,8 @@ namespace Sync.ViewModels
 
         void SalirComando()
         {
-            if(Application.Current is App)
-                (Application.Current as App)!.SalirCmd.Execute(null);
+            if(Application.Current is App app)
+                app.SalirCmd.Execute(null);
         }
     }
 }

@@ -55,7 +55,7 @@ public partial class ParametrosViewModel
         // Derived from the saved intervals: 0 and 30 gives true, 0 and 0 gives false.
         Utils.ManejaLapsus = (Utils.LapsusProceso > 0 || Utils.LapsusCatalogos > 0);
 
-        Utils.LmpiarHistorial();
+        Utils.LimpiarHistorial();
         RequestClose?.Invoke();
     }
 
